@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Net.FtpClient;
+using FluentFTP;
 using System.Text;
 using SharpCompress.Archives;
 using SharpCompress.Archives.Zip;
@@ -29,7 +29,7 @@ namespace POSLoaderLibrary.LibraryUtils
         {
             // Platforms not listed below, such as MacOSX, fall through to 0.
             int environment = 0;
-            OperatingSystem os = Environment.OSVersion;
+            OperatingSystem os = System.Environment.OSVersion;
             PlatformID platform = os.Platform;
             switch (platform)
             {
@@ -473,7 +473,7 @@ namespace POSLoaderLibrary.LibraryUtils
                                     // Keeps the text after the first '='. A line without '=' is
                                     // added whole, because IndexOf returns -1 and the start index
                                     // becomes 0. A second start-marker line is skipped, not added.
-                                    contactList = contactList + ctx.Substring(ctx.IndexOf("=") + 1) + Environment.NewLine;
+                                    contactList = contactList + ctx.Substring(ctx.IndexOf("=") + 1) + System.Environment.NewLine;
                                 }
                             }
 
