@@ -84,7 +84,8 @@ namespace POSLoaderWindows.ViewModels
                     // Device values are reset on each pass through the welcome page, so a
                     // restarted wizard starts empty.
                     SingletonBase<POSDevice>.Instance.InitialiseValues();
-                    CheckIfAACFileExists();
+                    if (!CheckIfAACFileExists())
+                        return;
                     CurrentView = new EULAWindow();
                     Title = Properties.Resources.License;
                 }
@@ -150,8 +151,7 @@ namespace POSLoaderWindows.ViewModels
                                 Application.Current.Dispatcher.Invoke(() =>
                                 {
                                     // Both failure codes end the application from the UI thread;
-                                    // SetDataTransferView below is still reached after the
-                                    // dispatched call returns.
+                                    // only a successful upload reaches SetDataTransferView.
                                     MessageBoxWrapper.Show(Properties.Resources.Upload_WrongFirmwareMessage); Application.Current.Shutdown();
                                 });
                             }
@@ -159,7 +159,8 @@ namespace POSLoaderWindows.ViewModels
                             {
                                 Application.Current.Dispatcher.Invoke(() => { MessageBoxWrapper.Show(Properties.Resources.Failed_to_upgrade); Application.Current.Shutdown(); });
                             }
-                            SetDataTransferView();
+                            else
+                                SetDataTransferView();
                         });
                         // The progress bar is created after the task is queued, so a fast failure
                         // can reach the close call while progressBar is still null or still the
@@ -271,9 +272,9 @@ namespace POSLoaderWindows.ViewModels
 
         /// <summary>
         /// Closes the main window and shows an error when no .aac package sits next to the
-        /// application; later steps index the file list without checking.
+        /// application, and returns false; later steps index the file list without checking.
         /// </summary>
-        private void CheckIfAACFileExists()
+        private bool CheckIfAACFileExists()
         {
             var dataFiles = Directory.GetFiles(applicationDirectory, "*.aac");
             string aacFileName = "";
@@ -285,7 +286,9 @@ namespace POSLoaderWindows.ViewModels
             {
                 Application.Current.MainWindow.Close();
                 MessageBoxWrapper.Show(Properties.Resources.NoAACFile_ErrorMsg, Properties.Resources.POSLoader);
+                return false;
             }
+            return true;
         }
     }
 }

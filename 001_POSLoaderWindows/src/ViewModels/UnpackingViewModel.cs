@@ -187,7 +187,7 @@ namespace POSLoaderWindows.ViewModels
         {
             // The version data goes under CommonApplicationData\Brimeto. CreateDirectory does
             // nothing if the folder already exists.
-            string folderName = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
+            string folderName = System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData);
             string versionTransferLocation = folderName + Path.DirectorySeparatorChar + "Brimeto";
             Directory.CreateDirectory(versionTransferLocation);
             FTPConnect ftpinfo = new FTPConnect(versionTransferLocation, POSLoaderLibrary.LibraryUtils.SingletonBase<POSLoaderLibrary.POSDevice.POSDevice>.Instance.IPAddress);
