@@ -9,6 +9,7 @@ namespace POSLoaderLibrary.LibraryUtils
     /// </summary>
     public class RegData
     {
+        private const int SERIAL_SHIFT = 0, SERIAL_BITS = 32;
         private const int PERIOD_SHIFT = 32, PERIOD_BITS = 11;
         private const int MINOR_SHIFT = 43, MINOR_BITS = 7;
         private const int MAJOR_SHIFT = 50, MAJOR_BITS = 7;
@@ -44,7 +45,7 @@ namespace POSLoaderLibrary.LibraryUtils
 
         public void PutSerialNumber(UInt32 serialNumber)
         {
-            qwData = (qwData & 0xFFFFFFFF00000000UL) | serialNumber;
+            Put(SERIAL_SHIFT, SERIAL_BITS, serialNumber);
         }
 
         /// <summary>
