@@ -130,28 +130,30 @@ namespace POSLoaderLibrary.LibraryUtils
                 if (File.Exists(filename))
                 {
 
-                    FileStream fs = new FileStream(filename, FileMode.Open, FileAccess.Read);
-                    StreamReader sr = new StreamReader(fs, Encoding.UTF8);
-
-                    string ctx;
-
-                    // Reading stops at the first empty line as well as at the end of the file, so
-                    // entries after a blank line are never seen.
-                    while (!string.IsNullOrEmpty(ctx = sr.ReadLine()))
+                    using (FileStream fs = new FileStream(filename, FileMode.Open, FileAccess.Read))
+                    using (StreamReader sr = new StreamReader(fs, Encoding.UTF8))
                     {
-                        // Each line is a two-character type, one separator character, and then the
-                        // model from index 3 onward. If several lines match, the last one wins. A
-                        // line shorter than two characters throws, and the singleton keeps its old
-                        // model.
-                        string model = ctx.Substring(0, 2); //4125,MV;3320,ME .Afetr Slice , POSType =MV/ME
-                        if (model.Equals(POSType))
+
+                        string ctx;
+
+                        // Reading stops at the first empty line as well as at the end of the file, so
+                        // entries after a blank line are never seen.
+                        while (!string.IsNullOrEmpty(ctx = sr.ReadLine()))
                         {
-                            posModel = ctx.Substring(3);
+                            // Each line is a two-character type, one separator character, and then the
+                            // model from index 3 onward. If several lines match, the last one wins. A
+                            // line shorter than two characters throws, and the singleton keeps its old
+                            // model.
+                            string model = ctx.Substring(0, 2); //4125,MV;3320,ME .Afetr Slice , POSType =MV/ME
+                            if (model.Equals(POSType))
+                            {
+                                posModel = ctx.Substring(3);
+                            }
                         }
+                        // Set even when no line matched, which clears the stored model to an empty
+                        // string.
+                        SingletonBase<POSDevice.POSDevice>.Instance.POSModel = posModel;
                     }
-                    // Set even when no line matched, which clears the stored model to an empty
-                    // string.
-                    SingletonBase<POSDevice.POSDevice>.Instance.POSModel = posModel;
                 }
             }
             catch (Exception exc)
@@ -254,18 +256,20 @@ namespace POSLoaderLibrary.LibraryUtils
             {
                 if(File.Exists(path))
                 {
-                    FileStream fs = new FileStream(path, FileMode.Open, FileAccess.Read);
-                    StreamReader sr = new StreamReader(fs, Encoding.UTF8);
-                    string ctx;
-                    ctx = sr.ReadLine();
-                    // Keeps the first line only up to its first '.', drops the two-character type
-                    // prefix, and puts a dot after two digits. For example "MV1701.bin" gives
-                    // "1701" and then "17.01". An empty file or a line with no '.' throws here, so
-                    // an empty string is returned and the device singleton is left unchanged.
-                    ctx = ctx.Substring(0, ctx.IndexOf("."));
-                    var tempVersion = ctx.Substring(2);
-                    firmwareVersion = tempVersion.Insert(2, "."); //3320.17.1.xx
-                    SingletonBase<POSDevice.POSDevice>.Instance.newSoftwareVersion = firmwareVersion;
+                    using (FileStream fs = new FileStream(path, FileMode.Open, FileAccess.Read))
+                    using (StreamReader sr = new StreamReader(fs, Encoding.UTF8))
+                    {
+                        string ctx;
+                        ctx = sr.ReadLine();
+                        // Keeps the first line only up to its first '.', drops the two-character type
+                        // prefix, and puts a dot after two digits. For example "MV1701.bin" gives
+                        // "1701" and then "17.01". An empty file or a line with no '.' throws here, so
+                        // an empty string is returned and the device singleton is left unchanged.
+                        ctx = ctx.Substring(0, ctx.IndexOf("."));
+                        var tempVersion = ctx.Substring(2);
+                        firmwareVersion = tempVersion.Insert(2, "."); //3320.17.1.xx
+                        SingletonBase<POSDevice.POSDevice>.Instance.newSoftwareVersion = firmwareVersion;
+                    }
                 }
                
             }
@@ -290,14 +294,16 @@ namespace POSLoaderLibrary.LibraryUtils
             {
                 if (File.Exists(path))
                 {
-                    FileStream fs = new FileStream(path, FileMode.Open, FileAccess.Read);
-                    StreamReader sr = new StreamReader(fs, Encoding.UTF8);
-                    string ctx;
-                    ctx = sr.ReadLine();
-                    ctx = ctx.Substring(0, ctx.IndexOf("."));
-                    // Uses the same first-line cut as RetreiveFirmwareVersion. The type is the
-                    // first two characters of the first line.
-                    productType = ctx.Substring(0, 2); //ME or MV or ER           
+                    using (FileStream fs = new FileStream(path, FileMode.Open, FileAccess.Read))
+                    using (StreamReader sr = new StreamReader(fs, Encoding.UTF8))
+                    {
+                        string ctx;
+                        ctx = sr.ReadLine();
+                        ctx = ctx.Substring(0, ctx.IndexOf("."));
+                        // Uses the same first-line cut as RetreiveFirmwareVersion. The type is the
+                        // first two characters of the first line.
+                        productType = ctx.Substring(0, 2); //ME or MV or ER           
+                    }
                 }
             }
             catch (Exception exc)
@@ -316,9 +322,11 @@ namespace POSLoaderLibrary.LibraryUtils
             {
                 if (File.Exists(path))
                 {
-                    FileStream fs = new FileStream(path, FileMode.Open, FileAccess.Read);
-                    StreamReader sr = new StreamReader(fs, Encoding.UTF8);
-                    licenseContent = sr.ReadToEnd();
+                    using (FileStream fs = new FileStream(path, FileMode.Open, FileAccess.Read))
+                    using (StreamReader sr = new StreamReader(fs, Encoding.UTF8))
+                    {
+                        licenseContent = sr.ReadToEnd();
+                    }
                 }
             }
             catch (Exception exc)
@@ -435,48 +443,50 @@ namespace POSLoaderLibrary.LibraryUtils
                 String filename = Path.Combine(applicationDirectory, "Resources", LibraryConstants.LOADER_INI_FILE);
                 if (File.Exists(filename))
                 {
-                    FileStream fs = new FileStream(filename, FileMode.Open, FileAccess.Read);
-                    StreamReader sr = new StreamReader(fs, Encoding.UTF8);
-                    string startString;
-                    // MV and HD types read the second contact section. All other types, including
-                    // an unknown one, read the first.
-                    if (POSType.Contains(LibraryConstants.POSTYPE_MV) || POSType.Contains(LibraryConstants.POSTYPE_HD))
+                    using (FileStream fs = new FileStream(filename, FileMode.Open, FileAccess.Read))
+                    using (StreamReader sr = new StreamReader(fs, Encoding.UTF8))
                     {
-                        startString = LibraryConstants.OBNOFEN_CONTACT2_START;
-                    }
-                    else
-                    {
-                        startString = LibraryConstants.OBNOFEN_CONTACT1_START;
-                    }
-                    string ctx;
-
-                    bool startToStore = false;
-
-                    while ((ctx = sr.ReadLine()) != null)
-                    {
-                        if (ctx.Contains(startString))
+                        string startString;
+                        // MV and HD types read the second contact section. All other types, including
+                        // an unknown one, read the first.
+                        if (POSType.Contains(LibraryConstants.POSTYPE_MV) || POSType.Contains(LibraryConstants.POSTYPE_HD))
                         {
-                            startToStore = true;
+                            startString = LibraryConstants.OBNOFEN_CONTACT2_START;
                         }
                         else
                         {
-                            if (startToStore)
-                            {
-                                // The web line ends the section and is not included. Without it,
-                                // collection runs to the end of the file.
-                                if (ctx.Contains(LibraryConstants.WEB_STRING))
-                                {
-                                    break;
-                                }
-                                else
-                                {
-                                    // Keeps the text after the first '='. A line without '=' is
-                                    // added whole, because IndexOf returns -1 and the start index
-                                    // becomes 0. A second start-marker line is skipped, not added.
-                                    contactList = contactList + ctx.Substring(ctx.IndexOf("=") + 1) + System.Environment.NewLine;
-                                }
-                            }
+                            startString = LibraryConstants.OBNOFEN_CONTACT1_START;
+                        }
+                        string ctx;
 
+                        bool startToStore = false;
+
+                        while ((ctx = sr.ReadLine()) != null)
+                        {
+                            if (ctx.Contains(startString))
+                            {
+                                startToStore = true;
+                            }
+                            else
+                            {
+                                if (startToStore)
+                                {
+                                    // The web line ends the section and is not included. Without it,
+                                    // collection runs to the end of the file.
+                                    if (ctx.Contains(LibraryConstants.WEB_STRING))
+                                    {
+                                        break;
+                                    }
+                                    else
+                                    {
+                                        // Keeps the text after the first '='. A line without '=' is
+                                        // added whole, because IndexOf returns -1 and the start index
+                                        // becomes 0. A second start-marker line is skipped, not added.
+                                        contactList = contactList + ctx.Substring(ctx.IndexOf("=") + 1) + System.Environment.NewLine;
+                                    }
+                                }
+
+                            }
                         }
                     }
                 }

@@ -9,6 +9,16 @@ namespace POSLoaderLibrary.Tests
     public class UtilsTests
     {
         private static readonly string resources = Path.Combine(AppContext.BaseDirectory, "Resources");
+        private static readonly string ini = Path.Combine(resources, LibraryConstants.LOADER_INI_FILE);
+
+        /// <summary>
+        /// Throws while another handle still has the file open.
+        /// </summary>
+        private static void AssertClosed(params string[] files)
+        {
+            foreach (string file in files)
+                new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.None).Dispose();
+        }
 
         [Fact]
         public void LicencePageReadsPackageModelAndLicence()
@@ -20,6 +30,7 @@ namespace POSLoaderLibrary.Tests
             Assert.Equal("4125/4126", Utils.GetPOSModel("MV"));
             Assert.Equal("17.01", SingletonBase<POSDevice.POSDevice>.Instance.newSoftwareVersion);
             Assert.Contains("LICENSE AGREEMENT", Utils.RetrieveLicenseInfo(Path.Combine(resources, "license.txt")));
+            AssertClosed(package, ini, Path.Combine(resources, "license.txt"));
         }
 
         [Fact]
@@ -34,6 +45,7 @@ namespace POSLoaderLibrary.Tests
             Assert.StartsWith("POS Service Centre" + System.Environment.NewLine, me);
             Assert.Contains("service@example.com", me);
             Assert.DoesNotContain("mv-service", me);
+            AssertClosed(ini);
         }
 
         [Theory]
