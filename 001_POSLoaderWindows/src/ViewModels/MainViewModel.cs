@@ -114,7 +114,8 @@ namespace POSLoaderWindows.ViewModels
                     try
                     {
                         // The catch below only sees exceptions thrown while starting the task;
-                        // exceptions inside the task body are not caught here.
+                        // one inside the task body is logged and closes the progress bar in the
+                        // continuation, leaving the user on the authorization page.
                         Task.Run(() =>
                         {
                             if (authorization.IsAuthCodeValidationRequired())
@@ -161,7 +162,11 @@ namespace POSLoaderWindows.ViewModels
                             }
                             else
                                 SetDataTransferView();
-                        });
+                        }).ContinueWith(task =>
+                        {
+                            SingletonBase<Logger>.Instance.LogStringInfo("Exception" + task.Exception.InnerException.Message);
+                            CloseProgressBar();
+                        }, TaskContinuationOptions.OnlyOnFaulted);
                         // The progress bar is created after the task is queued, so a fast failure
                         // can reach the close call while progressBar is still null or still the
                         // previous one.

@@ -135,11 +135,12 @@ namespace POSLoaderWindows.ViewModels
             {
                 return;
             }
+            // A call while the previous download still runs starts no second one.
+            if (_backgroundWorker != null && _backgroundWorker.IsBusy)
+                return;
             _backgroundWorker = new BackgroundWorker();
             _backgroundWorker.DoWork += _backgroundWorker_DoWork;
             _backgroundWorker.RunWorkerCompleted += _backgroundWorker_RunWorkerCompleted;
-            // A new worker is created on every call, so IsBusy is always false at this point and
-            // repeated calls run in parallel.
             if (!_backgroundWorker.IsBusy)
                 _backgroundWorker.RunWorkerAsync();
         }

@@ -158,13 +158,14 @@ namespace POSLoaderWindows.ViewModels
                 Logger.Instance.LogStringInfo("POSSwitchedOff" + POSSwitchedOff);
                 // Only on the second tick (about 60 s), and only if the device has answered every
                 // probe so far. Elapsed runs on a thread-pool thread, and AutoReset is true, so
-                // later ticks still fire while this box is open.
+                // later ticks still fire while this box is open; they alone act on the switch-off,
+                // because this tick's isAlive is stale once the box closes.
                 if (timerCount == 2 && !POSSwitchedOff)
                 {
                     Logger.Instance.LogStringInfo("timerCount == 2");
                     MessageBoxWrapper.Show(Resources.POSShutdown_alert, Resources.POSShutdown_alert_title, MessageBoxButton.OK, MessageBoxImage.Question);
                 }
-                if (POSSwitchedOff)
+                else if (POSSwitchedOff)
                 {
                     // Off earlier and reachable again means the restart finished. The timer is
                     // stopped before navigating, so no further tick of this instance starts a

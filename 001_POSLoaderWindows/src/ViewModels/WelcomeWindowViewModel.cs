@@ -43,7 +43,7 @@ namespace POSLoaderWindows.ViewModels
             Assembly assem = Assembly.GetExecutingAssembly();
             Logger.Instance.LogStringInfo("file name" + assem.Location);
             FileVersionInfo fileInfo = FileVersionInfo.GetVersionInfo(assem.Location);
-            productVersion = fileInfo.ProductVersion.Substring(0, 3);
+            productVersion = fileInfo.ProductMajorPart + "." + fileInfo.ProductMinorPart;
             Logger.Instance.LogStringInfo("ProductVersion" + productVersion);
             return productVersion;
         }
