@@ -29,18 +29,16 @@ namespace POSLoaderLibrary.LibraryUtils
         {
             // Platforms not listed below, such as MacOSX, fall through to 0.
             int environment = 0;
-            OperatingSystem os = System.Environment.OSVersion;
-            PlatformID platform = os.Platform;
-            switch (platform)
+            switch (System.Environment.OSVersion.Platform)
             {
                 case PlatformID.Win32S:
                 case PlatformID.Win32Windows:
                 case PlatformID.Win32NT:
                 case PlatformID.WinCE:
-                    environment = 1;
+                    environment = (int)Environment.Windows;
                     break;
                 case PlatformID.Unix:
-                    environment = 2;
+                    environment = (int)Environment.Unix;
                     break;
             }
             return environment;
@@ -78,13 +76,13 @@ namespace POSLoaderLibrary.LibraryUtils
         /// </summary>
         internal static String RetrieveSerialNum(string FilePath)
         {
-            String VersionCtxt = ReadFileContent(Path.Combine(FilePath, LibraryConstants.SERIAL_NUM_FILE));
+            String SerialCtxt = ReadFileContent(Path.Combine(FilePath, LibraryConstants.SERIAL_NUM_FILE));
             String serialNo = "";
-            if (!String.IsNullOrEmpty(VersionCtxt))
+            if (!String.IsNullOrEmpty(SerialCtxt))
             {
                 try
                 {
-                    using (StringReader reader = new StringReader(VersionCtxt))
+                    using (StringReader reader = new StringReader(SerialCtxt))
                     {
                         string line;
                         while ((line = reader.ReadLine()) != null)
@@ -120,7 +118,6 @@ namespace POSLoaderLibrary.LibraryUtils
         public static string GetPOSModel(string POSType)
         {
             string posModel = string.Empty;
-            List<string> contactList = new List<string>();
 
             try
             {
@@ -134,20 +131,20 @@ namespace POSLoaderLibrary.LibraryUtils
                     using (StreamReader sr = new StreamReader(fs, Encoding.UTF8))
                     {
 
-                        string ctx;
+                        string line;
 
                         // Reading stops at the first empty line as well as at the end of the file, so
                         // entries after a blank line are never seen.
-                        while (!string.IsNullOrEmpty(ctx = sr.ReadLine()))
+                        while (!string.IsNullOrEmpty(line = sr.ReadLine()))
                         {
                             // Each line is a two-character type, one separator character, and then the
                             // model from index 3 onward. If several lines match, the last one wins. A
                             // line shorter than two characters throws, and the singleton keeps its old
                             // model.
-                            string model = ctx.Substring(0, 2); //4125,MV;3320,ME .Afetr Slice , POSType =MV/ME
-                            if (model.Equals(POSType))
+                            string type = line.Substring(0, 2); //4125,MV;3320,ME .Afetr Slice , POSType =MV/ME
+                            if (type.Equals(POSType))
                             {
-                                posModel = ctx.Substring(3);
+                                posModel = line.Substring(3);
                             }
                         }
                         // Set even when no line matched, which clears the stored model to an empty
@@ -182,8 +179,7 @@ namespace POSLoaderLibrary.LibraryUtils
                     int startIndex = VersionCtxt.IndexOf(LibraryConstants.SOFTWARE);
                     int count = VersionCtxt.IndexOf(LibraryConstants.ICD) - startIndex;
                     String subStr = VersionCtxt.Substring(startIndex, count);
-                    String trimStr = subStr.Remove(0, LibraryConstants.SOFTWARE.Length).Trim();
-                    SoftVers = trimStr;
+                    SoftVers = subStr.Remove(0, LibraryConstants.SOFTWARE.Length).Trim();
                     Console.WriteLine("Current Software Version:" + SoftVers);
                 }
                 catch (Exception)
@@ -212,8 +208,7 @@ namespace POSLoaderLibrary.LibraryUtils
                 int startIndex = VersionCtxt.IndexOf(LibraryConstants.PRODUCT);
                 int count = VersionCtxt.IndexOf(LibraryConstants.VERSION) - startIndex;
                 String subStr = VersionCtxt.Substring(startIndex, count);
-                String trimStr = subStr.Remove(0, LibraryConstants.PRODUCT.Length).Trim();
-                ProdType = trimStr;
+                ProdType = subStr.Remove(0, LibraryConstants.PRODUCT.Length).Trim();
             }
             catch (Exception)
             {
@@ -248,9 +243,8 @@ namespace POSLoaderLibrary.LibraryUtils
         /// </summary>
         /// <param name="path">Input path</param>
         /// <returns>Firmware version</returns>
-        public static string RetreiveFirmwareVersion(string path)
+        public static string RetrieveFirmwareVersion(string path)
         {
-            List<string> contactList = new List<string>();
             string firmwareVersion = string.Empty;
             try
             {
@@ -259,15 +253,13 @@ namespace POSLoaderLibrary.LibraryUtils
                     using (FileStream fs = new FileStream(path, FileMode.Open, FileAccess.Read))
                     using (StreamReader sr = new StreamReader(fs, Encoding.UTF8))
                     {
-                        string ctx;
-                        ctx = sr.ReadLine();
+                        string line = sr.ReadLine();
                         // Keeps the first line only up to its first '.', drops the two-character type
                         // prefix, and puts a dot after two digits. For example "MV1701.bin" gives
                         // "1701" and then "17.01". An empty file or a line with no '.' throws here, so
                         // an empty string is returned and the device singleton is left unchanged.
-                        ctx = ctx.Substring(0, ctx.IndexOf("."));
-                        var tempVersion = ctx.Substring(2);
-                        firmwareVersion = tempVersion.Insert(2, "."); //3320.17.1.xx
+                        line = line.Substring(0, line.IndexOf("."));
+                        firmwareVersion = line.Substring(2).Insert(2, "."); //3320.17.1.xx
                         SingletonBase<POSDevice.POSDevice>.Instance.newSoftwareVersion = firmwareVersion;
                     }
                 }
@@ -288,7 +280,6 @@ namespace POSLoaderLibrary.LibraryUtils
         /// <returns>Product type</returns>
         public static string GetPOSType(string path)
         {
-            List<string> contactList = new List<string>();
             string productType = string.Empty;
             try
             {
@@ -297,12 +288,11 @@ namespace POSLoaderLibrary.LibraryUtils
                     using (FileStream fs = new FileStream(path, FileMode.Open, FileAccess.Read))
                     using (StreamReader sr = new StreamReader(fs, Encoding.UTF8))
                     {
-                        string ctx;
-                        ctx = sr.ReadLine();
-                        ctx = ctx.Substring(0, ctx.IndexOf("."));
-                        // Uses the same first-line cut as RetreiveFirmwareVersion. The type is the
+                        string line = sr.ReadLine();
+                        line = line.Substring(0, line.IndexOf("."));
+                        // Uses the same first-line cut as RetrieveFirmwareVersion. The type is the
                         // first two characters of the first line.
-                        productType = ctx.Substring(0, 2); //ME or MV or ER           
+                        productType = line.Substring(0, 2); //ME or MV or ER           
                     }
                 }
             }
@@ -369,10 +359,9 @@ namespace POSLoaderLibrary.LibraryUtils
                 reg1.PutActivationPeriod(1399);
 
                 // Decode data that came from the POS and was entered by a user
-                UInt64 qwData = 0;
                 // Both records must produce the same registration code. The expected one is built
                 // from the device data, and the received one is decoded from the user's code.
-                qwData = Security.Decode(authCode);
+                UInt64 qwData = Security.Decode(authCode);
 
                 // Parse the POS data
                 RegData reg2 = new RegData(ref qwData);
@@ -409,7 +398,7 @@ namespace POSLoaderLibrary.LibraryUtils
         /// the archive format from the stream. Errors such as a missing file or an unknown format
         /// are not caught here.
         /// </summary>
-        internal static List<string> DeCompressFile(string path)
+        internal static List<string> ListArchiveEntries(string path)
         {
             List<string> fileList;
             using (Stream stream = File.OpenRead(path))
@@ -434,8 +423,7 @@ namespace POSLoaderLibrary.LibraryUtils
         /// <returns>Contact details</returns>
         public static string GetContactInfo(string POSType)
         {
-            string contactList = string.Empty;
-            List<string> posForEmail = new List<string>();
+            string contactInfo = string.Empty;
 
             try
             {
@@ -457,13 +445,13 @@ namespace POSLoaderLibrary.LibraryUtils
                         {
                             startString = LibraryConstants.OBNOFEN_CONTACT1_START;
                         }
-                        string ctx;
+                        string line;
 
                         bool startToStore = false;
 
-                        while ((ctx = sr.ReadLine()) != null)
+                        while ((line = sr.ReadLine()) != null)
                         {
-                            if (ctx.Contains(startString))
+                            if (line.Contains(startString))
                             {
                                 startToStore = true;
                             }
@@ -473,7 +461,7 @@ namespace POSLoaderLibrary.LibraryUtils
                                 {
                                     // The web line ends the section and is not included. Without it,
                                     // collection runs to the end of the file.
-                                    if (ctx.Contains(LibraryConstants.WEB_STRING))
+                                    if (line.Contains(LibraryConstants.WEB_STRING))
                                     {
                                         break;
                                     }
@@ -482,7 +470,7 @@ namespace POSLoaderLibrary.LibraryUtils
                                         // Keeps the text after the first '='. A line without '=' is
                                         // added whole, because IndexOf returns -1 and the start index
                                         // becomes 0. A second start-marker line is skipped, not added.
-                                        contactList = contactList + ctx.Substring(ctx.IndexOf("=") + 1) + System.Environment.NewLine;
+                                        contactInfo = contactInfo + line.Substring(line.IndexOf("=") + 1) + System.Environment.NewLine;
                                     }
                                 }
 
@@ -495,7 +483,7 @@ namespace POSLoaderLibrary.LibraryUtils
             {
                 Console.WriteLine(exc.ToString());
             }
-            return contactList;
+            return contactInfo;
         }
     }
 }

@@ -26,7 +26,7 @@ namespace POSLoaderLibrary.Tests
             string package = TestFiles.WritePackage(TestFiles.NewFolder(), "MV1701.bin");
 
             Assert.Equal("MV", Utils.GetPOSType(package));
-            Assert.Equal("17.01", Utils.RetreiveFirmwareVersion(package));
+            Assert.Equal("17.01", Utils.RetrieveFirmwareVersion(package));
             Assert.Equal("4125/4126", Utils.GetPOSModel("MV"));
             Assert.Equal("17.01", SingletonBase<POSDevice.POSDevice>.Instance.newSoftwareVersion);
             Assert.Contains("LICENSE AGREEMENT", Utils.RetrieveLicenseInfo(Path.Combine(resources, "license.txt")));
