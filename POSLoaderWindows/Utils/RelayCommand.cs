@@ -15,18 +15,18 @@ namespace POSLoaderWindows.Utils
         /// <summary>
         /// Each constructor sets only one of these fields.
         /// </summary>
-        private Action<object> _action1;
-        private Action _action2;
+        private Action<object> _actionWithParameter;
+        private Action _actionWithoutParameter;
 
         #region Constructors
 
         public RelayCommand(Action<object> action)
         {
-            _action1 = action;
+            _actionWithParameter = action;
         }
         public RelayCommand(Action action)
         {
-            _action2 = action;
+            _actionWithoutParameter = action;
         }
 
         #endregion // Constructors
@@ -49,13 +49,13 @@ namespace POSLoaderWindows.Utils
             {
                 // The command was passed a parameter, so the delegate accepting
                 // a parameter is called 
-                _action1(parameter);
+                _actionWithParameter(parameter);
             }
             else
             {
                 // The command was passed no parameter, so the delegate that accepts no parameter is 
                 // invoked
-                _action2();
+                _actionWithoutParameter();
             }
         }
 

@@ -51,7 +51,6 @@ namespace POSLoaderWindows.ViewModels
                 NotifyPropertyChanged("LicenseText");
             }
         }
-        private Assembly assembly = Assembly.GetExecutingAssembly();
         private string applicationDirectory = Path.GetDirectoryName(Assembly.GetEntryAssembly().Location);
         private string POSType;
 
@@ -78,7 +77,7 @@ namespace POSLoaderWindows.ViewModels
 
             POSType = POSLoaderLibrary.LibraryUtils.Utils.GetPOSType(fullPath);
 
-            var version = POSLoaderLibrary.LibraryUtils.Utils.RetreiveFirmwareVersion(fullPath);
+            var version = POSLoaderLibrary.LibraryUtils.Utils.RetrieveFirmwareVersion(fullPath);
 
             LV_Version = Properties.Resources.Firmware_Version + " " + version;
         }

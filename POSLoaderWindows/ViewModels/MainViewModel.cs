@@ -126,8 +126,7 @@ namespace POSLoaderWindows.ViewModels
                                     // Returning here skips the upload and leaves the user on the
                                     // authorization page to retry.
                                     Application.Current.Dispatcher.Invoke(() => { if (progressBar != null) progressBar.Close(); });
-                                    var errorMessage = Properties.Resources.Incorrect_Auth_Code;
-                                    MessageBoxWrapper.Show(errorMessage);
+                                    MessageBoxWrapper.Show(Properties.Resources.Incorrect_Auth_Code);
                                     return;
                                 }
                                 SingletonBase<Logger>.Instance.LogStringInfo("isAuthCodeValid" + isAuthCodeValid);
@@ -141,13 +140,13 @@ namespace POSLoaderWindows.ViewModels
                             SingletonBase<Logger>.Instance.LogStringInfo("path" + fullPath);
                             var uploadInstance = new FTPConnect(fullPath, SingletonBase<POSDevice>.Instance.IPAddress);
                             SingletonBase<Logger>.Instance.LogStringInfo("UploadFirmwareFile");
-                            var _uploadFlag = uploadInstance.UploadFirmwareFile();
+                            var uploadResult = uploadInstance.UploadFirmwareFile();
 
                             // The progress bar is closed before any result message so the message
                             // box is not hidden behind it.
                             Application.Current.Dispatcher.Invoke(() => { if (progressBar != null) progressBar.Close(); });
                             SingletonBase<Logger>.Instance.LogStringInfo("progressBar closed");
-                            if (_uploadFlag == (int)ErrorCode.WRONG_FIRMWARE)
+                            if (uploadResult == (int)ErrorCode.WRONG_FIRMWARE)
                             {
                                 Application.Current.Dispatcher.Invoke(() =>
                                 {
@@ -156,7 +155,7 @@ namespace POSLoaderWindows.ViewModels
                                     MessageBoxWrapper.Show(Properties.Resources.Upload_WrongFirmwareMessage); Application.Current.Shutdown();
                                 });
                             }
-                            else if (_uploadFlag == (int)ErrorCode.UPLOAD_FAILED)
+                            else if (uploadResult == (int)ErrorCode.UPLOAD_FAILED)
                             {
                                 Application.Current.Dispatcher.Invoke(() => { MessageBoxWrapper.Show(Properties.Resources.Failed_to_upgrade); Application.Current.Shutdown(); });
                             }

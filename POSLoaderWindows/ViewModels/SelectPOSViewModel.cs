@@ -173,7 +173,7 @@ namespace POSLoaderWindows.ViewModels
                 Directory.CreateDirectory(workingPath);
                 SingletonBase<Logger>.Instance.LogStringInfo("Path created" + workingPath);
 
-                String[] corrections = (this.IPAddressText).Split('.');
+                String[] corrections = IPAddressText.Split('.');
                 for (int j = 0; j < corrections.Length; j++)
                 {
                     int val = Convert.ToInt32(corrections[j]);
@@ -246,12 +246,11 @@ namespace POSLoaderWindows.ViewModels
             {
                 return;
             }
-            string strEntering = "New POS info received" + obj.IPAddress;
-            SingletonBase<Logger>.Instance.LogStringInfo(strEntering);
+            SingletonBase<Logger>.Instance.LogStringInfo("New POS info received" + obj.IPAddress);
 
             // In the testing environment there may be no WPF application, so the item is added
             // directly.
-            if (Environment == (int)(POSLoaderLibrary.Environment.Testing))
+            if (Environment == (int)POSLoaderLibrary.Environment.Testing)
             {
                 IPAddressListSource.Add(new IPAddress(obj.IPAddress));
                 Console.WriteLine(obj.IPAddress);

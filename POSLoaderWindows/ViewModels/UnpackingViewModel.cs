@@ -129,13 +129,13 @@ namespace POSLoaderWindows.ViewModels
                 ProgressBarTimer.Dispose();
                 ProgressBarTimer = null;
                 Logger.Instance.LogStringInfo("ProgressBarTimer disposed");
-                if (!POSSwitchedOff || !pc.IsIpAddressAlive(POSLoaderLibrary.LibraryUtils.SingletonBase<POSLoaderLibrary.POSDevice.POSDevice>.Instance.IPAddress))
+                if (!POSSwitchedOff || !pc.IsIpAddressAlive(SingletonBase<POSDevice>.Instance.IPAddress))
                 {
                     App.MainVM.SetUnpackTimeoutView();
                     Logger.Instance.LogStringInfo("POSSwitchedOff" + POSSwitchedOff);
                     // This logs a second, separate probe, which may not match the result used in
                     // the condition above.
-                    Logger.Instance.LogStringInfo("IsIpAddressAlive(IPAddress)" + pc.IsIpAddressAlive(POSLoaderLibrary.LibraryUtils.SingletonBase<POSLoaderLibrary.POSDevice.POSDevice>.Instance.IPAddress));
+                    Logger.Instance.LogStringInfo("IsIpAddressAlive(IPAddress)" + pc.IsIpAddressAlive(SingletonBase<POSDevice>.Instance.IPAddress));
                 }
                 else
                 {
@@ -147,7 +147,7 @@ namespace POSLoaderWindows.ViewModels
                 timerCount++;
                 CurrentProgress += 20;
                 Logger.Instance.LogStringInfo("current progress incremented");
-                bool isAlive = pc.IsIpAddressAlive(POSLoaderLibrary.LibraryUtils.SingletonBase<POSLoaderLibrary.POSDevice.POSDevice>.Instance.IPAddress);
+                bool isAlive = pc.IsIpAddressAlive(SingletonBase<POSDevice>.Instance.IPAddress);
                 Logger.Instance.LogStringInfo("isAlive" + isAlive);
                 // Latches: once set it is never cleared, so one failed probe counts as a
                 // switch-off.
@@ -191,13 +191,13 @@ namespace POSLoaderWindows.ViewModels
             string folderName = System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData);
             string versionTransferLocation = folderName + Path.DirectorySeparatorChar + "Brimeto";
             Directory.CreateDirectory(versionTransferLocation);
-            FTPConnect ftpinfo = new FTPConnect(versionTransferLocation, POSLoaderLibrary.LibraryUtils.SingletonBase<POSLoaderLibrary.POSDevice.POSDevice>.Instance.IPAddress);
+            FTPConnect ftpinfo = new FTPConnect(versionTransferLocation, SingletonBase<POSDevice>.Instance.IPAddress);
             // Must run before the comparison below, which reads CurrentSoftwareVersion from the
             // device singleton.
             ftpinfo.GetCurrentSoftwareVersion();
             // String ==, so the comparison is ordinal. Two nulls count as equal and lead to the
             // unchanged view.
-            if (POSLoaderLibrary.LibraryUtils.SingletonBase<POSLoaderLibrary.POSDevice.POSDevice>.Instance.oldSoftwareVersion == POSLoaderLibrary.LibraryUtils.SingletonBase<POSLoaderLibrary.POSDevice.POSDevice>.Instance.CurrentSoftwareVersion)
+            if (SingletonBase<POSDevice>.Instance.oldSoftwareVersion == SingletonBase<POSDevice>.Instance.CurrentSoftwareVersion)
             {
                 Logger.Instance.LogStringInfo("old == new");
                 App.MainVM.SetVersionUnchangedView();

@@ -39,11 +39,10 @@ namespace POSLoaderWindows.ViewModels
         public string GetProductVersionNumber()
         {
             Logger.Instance.LogStringInfo("get product version number");
-            string productVersion = "";
             Assembly assem = Assembly.GetExecutingAssembly();
             Logger.Instance.LogStringInfo("file name" + assem.Location);
             FileVersionInfo fileInfo = FileVersionInfo.GetVersionInfo(assem.Location);
-            productVersion = fileInfo.ProductMajorPart + "." + fileInfo.ProductMinorPart;
+            string productVersion = fileInfo.ProductMajorPart + "." + fileInfo.ProductMinorPart;
             Logger.Instance.LogStringInfo("ProductVersion" + productVersion);
             return productVersion;
         }

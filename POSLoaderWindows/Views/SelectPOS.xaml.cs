@@ -12,9 +12,8 @@ namespace POSLoaderWindows.Views
         public SelectPOS()
         {
             InitializeComponent();
-            // Each SelectPOS control creates its own view model, always with argument 1.
-            SelectPOSViewModel selectposviewmodel = new SelectPOSViewModel(1);
-            this.DataContext = selectposviewmodel;
+            // Each SelectPOS control creates its own view model, always for Windows.
+            this.DataContext = new SelectPOSViewModel((int)POSLoaderLibrary.Environment.Windows);
         }
         #endregion Constructor
 
